@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 
+[module: DefaultCharSet(CharSet.Unicode)]
+
 namespace PACNET
 {
     /// <summary>
