@@ -27,6 +27,9 @@ namespace PACNET.Example
         [DllImport("PACSDK.dll", EntryPoint = "stub_RaiseSlotInterrupt")]
         private static extern bool RaiseSlotInterrupt(byte slot);
 
+        /// <summary>
+        /// Calls each class in turn and prints one line for it.
+        /// </summary>
         public static void Main()
         {
             PAC_Reg.RegCreateKey(Key);

@@ -305,6 +305,15 @@ static void load(void)
     fclose(f);
 }
 
+/* Whether a key is at a path, made with the missing keys above it when create is set. */
+static BOOL has_key(const uint16_t *KeyName, int create)
+{
+    char *path = utf8(KeyName, UINT32_MAX);
+    struct node *k = key_at(path, create);
+    free(path);
+    return k != NULL;
+}
+
 static uint32_t count(const uint16_t *KeyName, int keys)
 {
     char *path = utf8(KeyName, UINT32_MAX);
@@ -365,13 +374,7 @@ uint32_t pac_RegCountKey(const uint16_t *KeyName) { return count(KeyName, 1); }
 
 uint32_t pac_RegCountValue(const uint16_t *KeyName) { return count(KeyName, 0); }
 
-BOOL pac_RegCreateKey(const uint16_t *KeyName)
-{
-    char *path = utf8(KeyName, UINT32_MAX);
-    struct node *k = key_at(path, 1);
-    free(path);
-    return k != NULL;
-}
+BOOL pac_RegCreateKey(const uint16_t *KeyName) { return has_key(KeyName, 1); }
 
 BOOL pac_RegDeleteKey(const uint16_t *KeyName) { return delete(KeyName, 1); }
 
@@ -409,13 +412,7 @@ BOOL pac_RegGetValueByIndex(const uint16_t *KeyName, uint32_t dwIndex, uint16_t 
     return name_by_index(KeyName, dwIndex, lpName, 0);
 }
 
-BOOL pac_RegKeyExist(const uint16_t *KeyName)
-{
-    char *path = utf8(KeyName, UINT32_MAX);
-    struct node *k = key_at(path, 0);
-    free(path);
-    return k != NULL;
-}
+BOOL pac_RegKeyExist(const uint16_t *KeyName) { return has_key(KeyName, 0); }
 
 BOOL pac_RegSave(const uint16_t *KeyName)
 {
