@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace PACNET.Example
 {
@@ -35,9 +36,9 @@ namespace PACNET.Example
             PAC_Reg.RegCreateKey(Key);
             PAC_Reg.RegSetString(Key + @"\Name", "PAC example", 11);
             PAC_Reg.RegSetDWORD(Key + @"\Count", 42);
-            string name = new string('\0', 64);
+            var name = new StringBuilder(64);
             PAC_Reg.RegGetString(Key + @"\Name", name, 64);
-            Console.WriteLine($"Registry: Name = \"{name.TrimEnd('\0')}\", Count = {PAC_Reg.RegGetDWORD(Key + @"\Count")}, "
+            Console.WriteLine($"Registry: Name = \"{name}\", Count = {PAC_Reg.RegGetDWORD(Key + @"\Count")}, "
                 + $"{PAC_Reg.RegCountValue(Key)} values, saved: {PAC_Reg.RegSave(Key)}");
 
             byte[] written = { 1, 2, 3, 4 };
@@ -81,9 +82,9 @@ namespace PACNET.Example
             Memory.EnableEEPROM(false);
             Memory.WriteMemory(16, written, 4, Memory.PAC_MEM_EEPROM);
             uint code = ErrHandling.GetLastError();
-            string message = new string('\0', 128);
+            var message = new StringBuilder(128);
             ErrHandling.GetErrorMessage(code, message);
-            Console.WriteLine($"Error: a write to protected EEPROM left 0x{code:X5}: {message.TrimEnd('\0')}");
+            Console.WriteLine($"Error: a write to protected EEPROM left 0x{code:X5}: {message}");
         }
     }
 }

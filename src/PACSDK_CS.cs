@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 [module: DefaultCharSet(CharSet.Unicode)]
 
@@ -96,7 +97,7 @@ namespace PACNET
         /// <returns>True (Success).<br/>
         /// False (Failed).</returns>
         [DllImport("PACSDK.dll", EntryPoint = "pac_RegGetKeyByIndex")]
-        public static extern bool RegGetKeyByIndex(string KeyName, uint dwIndex, string lpName);
+        public static extern bool RegGetKeyByIndex(string KeyName, uint dwIndex, StringBuilder lpName);
        
         /// <summary>
         /// Get the type of data packet.
@@ -122,7 +123,7 @@ namespace PACNET
         /// <returns>True (Success).<br/>
         /// False (Failed).</returns>
         [DllImport("PACSDK.dll", EntryPoint = "pac_RegGetString")]
-        public static extern bool RegGetString(string KeyName, string lpData, uint dwLength);
+        public static extern bool RegGetString(string KeyName, StringBuilder lpData, uint dwLength);
 
         /// <summary>
         /// Get the direct-value name of specified registry path by index.
@@ -133,7 +134,7 @@ namespace PACNET
         /// <returns>True (Success).<br/>
         /// False (Failed).</returns>
         [DllImport("PACSDK.dll", EntryPoint = "pac_RegGetValueByIndex")]
-        public static extern bool RegGetValueByIndex(string KeyName, uint dwIndex, string lpName);
+        public static extern bool RegGetValueByIndex(string KeyName, uint dwIndex, StringBuilder lpName);
 
 
         /// <summary>
@@ -539,7 +540,9 @@ namespace PACNET
         /// <param name="Buffer">a buffer to receive the data from specified memory</param>
         /// <param name="Length">the size in bytes to read from memory</param>
         /// <param name="mem_type">the memory to read</param>
-        public static unsafe void ReadMemory(uint index, Byte[] Buffer, uint Length, int mem_type)
+        /// <returns>True (Success).<br/>
+        /// False (Failed).</returns>
+        public static unsafe bool ReadMemory(uint index, Byte[] Buffer, uint Length, int mem_type)
         {
             // The fixed statement pins the array so the garbage collector cannot move it while
             // native code writes into it. The pointer is valid only inside this block, so the
@@ -549,7 +552,7 @@ namespace PACNET
             {
                 // Resolves to the extern pointer overload because ptr is Byte*, not Byte[].
                 // Passing the array itself would call this method again instead.
-                ReadMemory(index, ptr, Length, mem_type);
+                return ReadMemory(index, ptr, Length, mem_type);
             }
         }
 
@@ -558,7 +561,9 @@ namespace PACNET
         /// the pointer version above. It needs an unsafe context only for the pinning below, so
         /// callers need no unsafe code.
         /// </summary>
-        public static unsafe void WriteMemory(uint address, Byte[] lpBuffer, uint dwLength, int mem_type)
+        /// <returns>True (Success).<br/>
+        /// False (Failed).</returns>
+        public static unsafe bool WriteMemory(uint address, Byte[] lpBuffer, uint dwLength, int mem_type)
         {
             // Pins lpBuffer for the duration of the native write. A null or empty array gives a
             // null pointer. dwLength is not compared with lpBuffer.Length, so the caller must keep
@@ -566,7 +571,7 @@ namespace PACNET
             fixed (Byte* ptr = lpBuffer)
             {
                 // ptr being Byte* selects the extern overload rather than this managed wrapper.
-                WriteMemory(address, ptr, dwLength, mem_type);
+                return WriteMemory(address, ptr, dwLength, mem_type);
             }
         }
 
@@ -608,7 +613,7 @@ namespace PACNET
         /// <param name="dwMessageID">An error code of the error definition string to be retrieved</param>
         /// <param name="lpBuffer">A buffer that receives the error message string</param>
         [DllImport("PACSDK.dll", EntryPoint = "pac_GetErrorMessage")]
-        public static extern void GetErrorMessage(UInt32 dwMessageID, string lpBuffer);
+        public static extern void GetErrorMessage(UInt32 dwMessageID, StringBuilder lpBuffer);
 
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -29,17 +30,19 @@ namespace PACNET.Tests
             Assert.True(PAC_Reg.RegSetDWORD(key + @"\Number", 7));
             Assert.False(PAC_Reg.RegSetDWORD(key + @"\Missing\Number", 7));
 
-            string text = new string('\0', 32);
+            var text = new StringBuilder(32);
             Assert.True(PAC_Reg.RegGetString(key + @"\Text", text, 32));
-            Assert.Equal("hello", text.TrimEnd('\0'));
+            Assert.Equal("hello", text.ToString());
             Assert.False(PAC_Reg.RegGetString(key + @"\Number", text, 32));
             Assert.Equal(7u, PAC_Reg.RegGetDWORD(key + @"\Number"));
 
             Assert.Equal(1u, PAC_Reg.RegCountKey(key));
             Assert.Equal(2u, PAC_Reg.RegCountValue(key));
-            string name = new string('\0', 32);
+            var name = new StringBuilder(32);
             Assert.True(PAC_Reg.RegGetValueByIndex(key, 1, name));
-            Assert.Equal("Number", name.TrimEnd('\0'));
+            Assert.Equal("Number", name.ToString());
+            Assert.True(PAC_Reg.RegGetKeyByIndex(key, 0, name));
+            Assert.Equal("Sub", name.ToString());
             Assert.False(PAC_Reg.RegGetKeyByIndex(key, 1, name));
             Assert.Equal((uint)PAC_Reg.PKT_KEY, PAC_Reg.RegGetKeyInfo(key + @"\Sub"));
             Assert.Equal((uint)PAC_Reg.PKT_STRING, PAC_Reg.RegGetKeyInfo(key + @"\Text"));
@@ -55,18 +58,18 @@ namespace PACNET.Tests
         public void Memory_CopiesWithinEachSizeAndKeepsEepromProtected()
         {
             byte[] data = { 9, 8, 7 }, read = new byte[3];
-            Memory.WriteMemory(100, data, 3, Memory.PAC_MEM_SRAM);
-            Memory.ReadMemory(100, read, 3, Memory.PAC_MEM_SRAM);
+            Assert.True(Memory.WriteMemory(100, data, 3, Memory.PAC_MEM_SRAM));
+            Assert.True(Memory.ReadMemory(100, read, 3, Memory.PAC_MEM_SRAM));
             Assert.Equal(data, read);
 
             ErrHandling.ClearLastError();
-            Memory.ReadMemory(30, read, 3, Memory.PAC_MEM_NVRAM);
+            Assert.False(Memory.ReadMemory(30, read, 3, Memory.PAC_MEM_NVRAM));
             Assert.Equal((uint)ErrCode.PAC_ERR_NVRAM_INVALID_ADDRESS, ErrHandling.GetLastError());
             Assert.Equal(0u, Memory.GetMemorySize(3));
             Assert.Equal((uint)ErrCode.PAC_ERR_MEMORY_INVALID_TYPE, ErrHandling.GetLastError());
 
             Memory.EnableEEPROM(false);
-            Memory.WriteMemory(0, data, 3, Memory.PAC_MEM_EEPROM);
+            Assert.False(Memory.WriteMemory(0, data, 3, Memory.PAC_MEM_EEPROM));
             Assert.Equal((uint)ErrCode.PAC_ERR_EEP_WRITE_PROTECT, ErrHandling.GetLastError());
             Memory.ReadMemory(0, read, 3, Memory.PAC_MEM_EEPROM);
             Assert.Equal(new byte[3], read);
@@ -141,12 +144,12 @@ namespace PACNET.Tests
             other.Join();
             Assert.Equal((uint)ErrCode.PAC_ERR_INVALID_MAC, ErrHandling.GetLastError());
 
-            string message = new string('\0', 128);
+            var message = new StringBuilder(128);
             ErrHandling.GetErrorMessage(ErrHandling.GetLastError(), message);
-            Assert.Equal("The MAC address is invalid", message.TrimEnd('\0'));
-            string unknown = new string('\0', 128);
+            Assert.Equal("The MAC address is invalid", message.ToString());
+            var unknown = new StringBuilder(128);
             ErrHandling.GetErrorMessage(0x15009, unknown);
-            Assert.Equal("Unknown error", unknown.TrimEnd('\0'));
+            Assert.Equal("Unknown error", unknown.ToString());
 
             ErrHandling.ClearLastError();
             Assert.Equal((uint)ErrCode.PAC_ERR_SUCCESS, ErrHandling.GetLastError());
