@@ -41,11 +41,7 @@ namespace PACNET
         PAC_ERR_INVALID_COMPORT_NUMBER = 0x10005,
 
         /// <summary>
-        /// Codes are grouped by their upper hex digits, and this one sits in the 0x10xxx block of
-        /// general slot, module and port errors. Shifting right by 12 bits gives the group: 0x10006
-        /// &gt;&gt; 12 is 0x10, while memory codes give 0x11 and watchdog codes give 0x12. The low
-        /// three digits count upward within a group, so a new general code would continue from
-        /// 0x10009. Not every number is used, for example 0x15009 has no member.
+        /// The function is not supported.
         /// </summary>
         PAC_ERR_FUNCTION_NOT_SUPPORT = 0x10006,
 
