@@ -395,7 +395,7 @@ uint32_t pac_RegGetKeyInfo(const uint16_t *KeyName)
 {
     char *path = utf8(KeyName, UINT32_MAX);
     struct node **l = link_at(path, 0);
-    uint32_t type = key_at(path, 0) ? PKT_KEY : l && *l ? (uint32_t)(*l)->type : PKT_NONE;
+    uint32_t type = key_at(path, 0) ? PKT_KEY : l && *l ? (*l)->type : PKT_NONE;
     free(path);
     return type;
 }
